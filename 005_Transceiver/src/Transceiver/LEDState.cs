@@ -1,0 +1,6 @@
+namespace Transceiver {
+  /// <summary>
+  /// What a remote's LED shows.
+  /// </summary>
+  public enum LEDState { Off, On, SlowBlink, FastBlink }
+}

@@ -1,0 +1,8 @@
+namespace TorroNix
+{
+    public enum Status
+    {
+        Demo,
+        Unlocked
+    }
+}

@@ -1,4 +1,4 @@
-using FentetorPlatform;
+using TorroNix;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -140,7 +140,7 @@ namespace TriviaEditor {
             app.OnPropertyChanged(nameof(TriviaSets));
 
             //Configure App Startup Values
-            if (app.TriviaSets.Count > 0)
+            if (app.WorkingDirectory == null && app.TriviaSets.Count > 0)
                 app.WorkingDirectory = app.TriviaSets.First();
             if (app.WorkingDirectory != null)
                 app._openTriviaSet(app.WorkingDirectory);
@@ -178,7 +178,7 @@ namespace TriviaEditor {
                 () => _saveTriviaSet(false),
                 () => IsSaved = true);
             DirectoryInfo DI = args as DirectoryInfo;
-            if (DI.Exists) TriviaSet = RoundModel.LoadRound(DI);
+            if (DI.Exists) TriviaSet = RoundModel.LoadRound(WorkingDirectory = DI);
         }
         internal void _saveTriviaSet(object s) {
             if ((bool)s) {
@@ -216,7 +216,7 @@ namespace TriviaEditor {
             if (!IsSaved) { //Display Errors ( Only When Not Save( Not SaveAs() ) )
                 if (TriviaSet.Categories.SelectMany(C => new string[] { C.Name }.Concat(C.Questions.SelectMany(Q => new string[] { Q.Text }.Concat(Q.Answers.Select(A => A.Text))))).Any(string.IsNullOrEmpty))
                     Dialogues.Warning("\r\nThere are one or more category, question and/or answer fields that are blank.\r\n", "One Or More Empty Fields.");
-                if (TriviaSet.Categories.SelectMany(C => C.Questions.Select(Q => !Q.Answers.Any(AM => AM.IsCorrect))).All(B => B))
+                if (TriviaSet.Categories.SelectMany(C => C.Questions.Select(Q => !Q.Answers.Any(AM => AM.IsCorrect))).Any(B => B))
                     Dialogues.Warning("\r\nThere are one or more questions without a correct answer.\r\n", "Questions Without Answers");
             }
             Dialogues.Message("Save Complete!", "Save Complete!");

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using TriviaEngine;
 using TriviaEngine.Models;
 using TriviaEngine.Abstract;
-using TriviaEngine.Commands;
 
 using static TriviaEngine.Extensions;
 

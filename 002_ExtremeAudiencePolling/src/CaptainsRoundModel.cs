@@ -6,7 +6,6 @@ using System.IO;
 using TriviaEngine;
 using TriviaEngine.Models;
 using TriviaEngine.Abstract;
-using TriviaEngine.Commands;
 
 using static TriviaEngine.Extensions;
 

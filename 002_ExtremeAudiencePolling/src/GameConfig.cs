@@ -1,4 +1,4 @@
-using DigiPlatform;
+using TorroNix;
 using System;
 using System.Collections.Generic;
 using System.IO;

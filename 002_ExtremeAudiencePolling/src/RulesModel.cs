@@ -6,7 +6,6 @@ using System.Xml.XPath;
 
 using TriviaEngine;
 using TriviaEngine.Abstract;
-using TriviaEngine.Commands;
 using TriviaEngine.Models;
 
 using static TriviaEngine.Extensions;

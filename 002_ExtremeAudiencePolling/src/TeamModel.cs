@@ -120,7 +120,7 @@ namespace ExtremeAudiencePolling
 			}
 			else
 			{
-				Error("Invalid Input", "Please enter an integer value.");
+				Error("Please enter an integer value.", "Invalid Input");
 				// Asks again until an integer or empty input is given.
 				_SetTeamScore(toSetScoreOn);
 			}

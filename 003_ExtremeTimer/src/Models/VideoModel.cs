@@ -174,7 +174,7 @@ namespace ExtremeTimer.Models
             // A queue means "play the rest" mode, holding the clips after the selected one. Null
             // means a single clip, which _loopOrNext treats as loop-or-stop. The position comes
             // from SelectedVideoFile, not from fiVideo.
-            _sfiPlaybackStack = blnPlayRemaining ? new Queue<FileInfo>(Binder.VideoFiles.GetRange(Binder.VideoFiles.IndexOf(Binder.SelectedVideoFile) + 1, Binder.VideoFiles.Count)) : null;
+            _sfiPlaybackStack = blnPlayRemaining ? new Queue<FileInfo>(Binder.VideoFiles.Skip(Binder.VideoFiles.IndexOf(Binder.SelectedVideoFile) + 1)) : null;
             // Waits for the second player to finish priming and for the main player's StateChanged
             // hook, so both start together. If no MediaChanged has fired yet, the task is null and
             // a 10 ms delay stands in.

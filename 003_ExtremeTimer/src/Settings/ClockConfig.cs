@@ -457,7 +457,7 @@ namespace ExtremeTimer.Settings
 			new InvokableCommand[]{FakeBuzzerCommand,HitCommand,PauseCommand,RunCommand,StopCommand,TogglePlayPauseCommand,ToggleStartStopCommand}
 			.GetCommandBindings().ToArray();
 		public InputBinding[] ClockConfigInputBindings=>
-			new InvokableCommand[]{FakeBuzzerCommand,RunCommand,TogglePlayPauseCommand,ToggleStartStopCommand}
+			new InvokableCommand[]{FakeBuzzerCommand,HitCommand,RunCommand,TogglePlayPauseCommand,ToggleStartStopCommand}
 			.GetInputBindings().ToArray();
 		#endregion
 		#endregion

@@ -11,6 +11,7 @@ namespace TorroNix
     public abstract class SettingsBase : XmlModel
     {
         private XDocument _xdSettings;
+        private FileInfo _fiSettingsFile;
         private bool _isSaving;
 
         protected SettingsBase() : base()
@@ -22,11 +23,10 @@ namespace TorroNix
 
         protected abstract string SettingsFileName { get; }
 
-        private FileInfo SettingsFile => new FileInfo(Path.Combine(DranoLia.AppDataDirectory.FullName, SettingsFileName));
-
         protected override XElement NewSource()
         {
-            _xdSettings = SettingsFile.Exists ? XDocument.Load(SettingsFile.FullName) : new XDocument(_XDocumentHeader, new XElement(Default.Root));
+            _fiSettingsFile = new FileInfo(Path.Combine(DranoLia.AppDataDirectory.FullName, SettingsFileName));
+            _xdSettings = _fiSettingsFile.Exists ? XDocument.Load(_fiSettingsFile.FullName) : new XDocument(_XDocumentHeader, new XElement(Default.Root));
             return _xdSettings.Root;
         }
 
@@ -38,7 +38,7 @@ namespace TorroNix
             if (_isSaving) return;
             _isSaving = true;
             WriteSource?.Invoke();
-            _xdSettings.Save(SettingsFile.FullName);
+            _xdSettings.Save(_fiSettingsFile.FullName);
             _isSaving = false;
         }
     }

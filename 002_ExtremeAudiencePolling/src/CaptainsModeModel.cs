@@ -84,7 +84,9 @@ namespace ExtremeAudiencePolling
       {
          while (_persistentRounds.Count < NumberOfRounds)
          {
-            _persistentRounds.Add(CaptainsRoundModel.New($"Round {_persistentRounds.Count + 1}"));
+            CaptainsRoundModel round = CaptainsRoundModel.New($"Round {_persistentRounds.Count + 1}");
+            round.Changed += _changedEventHandler;
+            _persistentRounds.Add(round);
          }
 
          if (NumberOfRounds > Rounds.Count)

@@ -350,6 +350,7 @@ namespace ExtremeAudiencePolling
             {
                 _intro = value;
                 OnPropertyChanged(nameof(Intro));
+                OnChanged();
             }
         }
 
@@ -360,6 +361,7 @@ namespace ExtremeAudiencePolling
             {
                 _outtro = value;
                 OnPropertyChanged(nameof(Outtro));
+                OnChanged();
             }
         }
 

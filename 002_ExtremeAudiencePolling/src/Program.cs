@@ -31,8 +31,10 @@ namespace ExtremeAudiencePolling
 
       private static readonly DirectoryInfo _diGraphicsDirectory = DranoLia.AppDataDirectory.CreateSubdirectory("Graphics");
       private static readonly OpenFileDialog _ofdImageBrowser = new OpenFileDialog { Filter = $"Images|{MediaModel.ImageFilterString}" };
+      private static readonly OpenFileDialog _ofdMediaBrowser = new OpenFileDialog { Filter = $"Video Files|{MediaModel.VideoFilterString}" };
       private static readonly InvokableCommand
-         _icStartGame, _icStopGame, _icNextQuestion, _icReveal, _icNextCaptainsRound, _icOverrideResponses, _icResetTeams;
+         _icStartGame, _icStopGame, _icNextQuestion, _icReveal, _icNextCaptainsRound, _icOverrideResponses, _icResetTeams,
+         _icSelectIntro, _icSelectOuttro;
       private static GameConfig _gcSettings;
 
       private readonly MediaElement _meShowPlayer = new MediaElement { LoadedBehavior = MediaState.Manual };
@@ -114,6 +116,8 @@ namespace ExtremeAudiencePolling
             Settings.Teams.ForEach(TeamModel.Reset);
             Settings.OnPropertyChanged(nameof(GameConfig.ActiveTeams));
          });
+         _icSelectIntro = new InvokableCommand(() => _SelectShowMedia(MM => Settings.Intro = MM));
+         _icSelectOuttro = new InvokableCommand(() => _SelectShowMedia(MM => Settings.Outtro = MM));
       }
 
       #endregion
@@ -122,6 +126,7 @@ namespace ExtremeAudiencePolling
 
       private void _StartGame()
       {
+         _RegroupTeams();
          if (Settings.CaptainsMode.IsActive)
          {
             Settings.CaptainsMode.Prepare(CurrentRound);
@@ -214,6 +219,21 @@ namespace ExtremeAudiencePolling
          {
             TeamModel.ManageInput(teams[team], (remote - 1) % Settings.PlayersPerTeam, button);
          }
+      }
+
+      /// <summary>
+      /// Copies the chosen file into the media folder and stores it, from its start to its end.
+      /// </summary>
+      private static void _SelectShowMedia(Action<MediaModel> store)
+      {
+         if (_ofdMediaBrowser.ShowDialog() != true)
+         {
+            return;
+         }
+         FileInfo source = new FileInfo(_ofdMediaBrowser.FileName);
+         FileInfo media = new FileInfo(Path.Combine(MediaModel.MediaDirectory.FullName, source.Name));
+         MediaModel.EnsureFile(source, media);
+         store(MediaModel.New(0d, 1d, 1d, media));
       }
 
       private void _PlayShowMedia(MediaModel media)
@@ -336,10 +356,12 @@ namespace ExtremeAudiencePolling
       public static InvokableCommand NextCaptainsRoundCommand => _icNextCaptainsRound;
       public static InvokableCommand OverrideResponsesCommand => _icOverrideResponses;
       public static InvokableCommand ResetTeamsCommand => _icResetTeams;
+      public static InvokableCommand SelectIntroCommand => _icSelectIntro;
+      public static InvokableCommand SelectOuttroCommand => _icSelectOuttro;
       public static CommandBinding[] Commands => new[]
       {
          _icStartGame, _icStopGame, _icNextQuestion, _icReveal, _icNextCaptainsRound, _icOverrideResponses, _icResetTeams,
-         RulesModel.SelectGraphicCommand, CaptainsRoundModel.SelectStandbyGraphicCommand
+         _icSelectIntro, _icSelectOuttro, RulesModel.SelectGraphicCommand, CaptainsRoundModel.SelectStandbyGraphicCommand
       }.GetCommandBindings().Concat(TeamModel.Commands).ToArray();
 
       #endregion

@@ -19,6 +19,7 @@ namespace ExtremeAudiencePolling
    {
       private readonly DispatcherTimer _dtCountdown = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
       private TimeSpan _remaining;
+      private Action _aStopThinkMusic;
       private static readonly XDocument _xdDefault;
       protected override XDocument Default
       {
@@ -81,13 +82,15 @@ namespace ExtremeAudiencePolling
          OnPropertyChanged("IsRunning");
          if (Program.Settings.Sounds.UseThinkMusicSound)
          {
-            PlaySound(Program.Settings.Sounds.ThinkMusicSound);
+            _aStopThinkMusic = PlaySound(Program.Settings.Sounds.ThinkMusicSound);
          }
       }
 
       private void _Stop()
       {
          _dtCountdown.Stop();
+         _aStopThinkMusic?.Invoke();
+         _aStopThinkMusic = null;
          OnPropertyChanged("IsRunning");
       }
 

@@ -43,7 +43,10 @@ namespace TriviaEngine.Abstract
             }
         }
 
-        public static void PlaySound(FileInfo sound)
+        /// <summary>
+        /// Gives the action that stops the sound.
+        /// </summary>
+        public static Action PlaySound(FileInfo sound)
         {
             MediaPlayer player = new MediaPlayer();
             EventHandler ended = (S, E) =>
@@ -56,6 +59,7 @@ namespace TriviaEngine.Abstract
             _hsPlayers.Add(player);
             player.Open(new Uri(sound.FullName));
             player.Play();
+            return () => ended(player, EventArgs.Empty);
         }
     }
 }

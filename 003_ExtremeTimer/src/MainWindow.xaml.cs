@@ -24,8 +24,13 @@ namespace ExtremeTimer
 			CommandBindings.AddRange(VideoModel.CommandBindings);
 			CommandBindings.AddRange(GameConfig.GameConfigCommandBindings);
 			InputBindings.AddRange(ClockConfig.Instance.ClockConfigInputBindings);
-			// The number keys are the fake buzzers everywhere but in a text box, where they are typed.
-			ClockConfig.FakeBuzzerCommand.CanRun+=(S,E)=>E.CanExecute=!(Keyboard.FocusedElement is TextBox);
+			// The number keys are the fake buzzers everywhere but in a text box, where the key goes on
+			// to be typed.
+			ClockConfig.FakeBuzzerCommand.CanRun+=(S,E)=>
+			{
+				E.CanExecute=!(Keyboard.FocusedElement is TextBox);
+				E.ContinueRouting=!E.CanExecute;
+			};
 			InitializeComponent();
 			_grdMain.Children.Add(VideoModel.MainParent);
 			new AudienceWindow().Show();

@@ -99,9 +99,22 @@ namespace Suite.Tests {
       Wireless.AreRemotesLocked = true;
       Wireless.callCommand("SetName", "0", "Team 1");
       await Wireless.SetLED(LEDState.FastBlink, 1);
-      await Wireless.SetLED(LEDState.On, 0, 1);
+      // Fewer than 100 remotes answer in this run, so remote 100 has no id to address.
+      await Wireless.SetLED(LEDState.On, 99, 1);
 
-      Assert.Equal(new[] { "LOCK 1", "CMD SetName 0 Team 1", "LED ALL 1 FastBlink", "LED 0 1 On" }, sent());
+      Assert.Equal(new[] { "LOCK 1", "CMD SetName 0 Team 1", "LED ALL 1 FastBlink" }, sent());
+    }
+
+    [Fact]
+    public async Task OnlyAnswersNumberRemotesAndAnLEDFrameNamesTheRemotesId() {
+      plugIn("H Yellow\nQ A\nR B\nH Red\n");
+
+      var presses = waitFor(Button.Red);
+      var first = presses[1].Item1;
+      Assert.Equal(new[] { (0, Button.Yellow), (first, Button.A), (first + 1, Button.B), (0, Button.Red) }, presses);
+      await Wireless.SetLED(LEDState.On, first, 1);
+      await Wireless.SetLED(LEDState.On, first + 1, 1);
+      Assert.Equal(new[] { "LED R 1 On" }, sent());
     }
 
     [Fact]

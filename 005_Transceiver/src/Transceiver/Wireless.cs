@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
@@ -21,7 +22,8 @@ namespace Transceiver {
     private const Button _bAnswers = Button.A | Button.B | Button.C | Button.D;
 
     private static readonly HashSet<object> _hsMonitors = new HashSet<object>();
-    // Remotes keep their numbers for the life of the program, also across reconnections.
+    // The players' remotes keep their numbers for the life of the program, also across
+    // reconnections.
     private static readonly Dictionary<byte[], int> _dctRemotes = new Dictionary<byte[], int>(new ByteArrayComparator());
     private static Device _dDevice;
     private static bool _bAreRemotesLocked;
@@ -36,8 +38,9 @@ namespace Transceiver {
     public static event EventHandler<MessageEventArgs> MessageReceived;
 
     /// <summary>
-    /// Passes each press on as the remote's number (1-based, in the order the remotes first
-    /// report) and its button. Raised on the device's reading thread.
+    /// Passes each press on as the remote's number (1-based, in the order the remotes first press
+    /// an answer; 0 for a remote that never has, such as the host's) and its button. Raised on the
+    /// device's reading thread.
     /// </summary>
     public static event Action<int, Button> ButtonPressed;
 
@@ -131,10 +134,13 @@ namespace Transceiver {
     }
 
     /// <summary>
-    /// Sets an LED of one remote.
+    /// Sets an LED of the remote numbered remoteIndex + 1, by the id it reports; nothing is sent
+    /// while no remote has that number.
     /// </summary>
     public static Task SetLED(LEDState state, int remoteIndex, int led) {
-      _send($"LED {remoteIndex} {led} {state}");
+      byte[] id = _dctRemotes.FirstOrDefault(R => R.Value == remoteIndex + 1).Key;
+      if (id != null)
+        _send($"LED {Encoding.ASCII.GetString(id)} {led} {state}");
       return Task.CompletedTask;
     }
 
@@ -161,11 +167,12 @@ namespace Transceiver {
     }
 
     private static void _received(byte[] id, string text) {
-      if (!_dctRemotes.TryGetValue(id, out var remote))
+      if (!Enum.TryParse(text, out Button button) || !Enum.IsDefined(typeof(Button), button))
+        return;
+      if (!_dctRemotes.TryGetValue(id, out var remote) && _bAnswers.HasFlag(button))
         _dctRemotes.Add(id, remote = _dctRemotes.Count + 1);
 
-      if (Enum.TryParse(text, out Button button) && Enum.IsDefined(typeof(Button), button)
-          && !(_bAreRemotesLocked && _bAnswers.HasFlag(button)))
+      if (!(_bAreRemotesLocked && _bAnswers.HasFlag(button)))
         ButtonPressed?.Invoke(remote, button);
     }
 

@@ -16,6 +16,7 @@ namespace TriviaEditor {
         #region Command Logic
         private static void _configureMedia(object p) {
             QuestionModel QM = p as QuestionModel;
+            if (QM == null) return; //No Trivia Set Open.
             if (QM.QuestionMedia == null) {
                 if (_ofdMediaFile.ShowDialog() != true) return;
                 FileInfo fiSource = new FileInfo(_ofdMediaFile.FileName);

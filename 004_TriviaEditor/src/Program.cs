@@ -110,6 +110,7 @@ namespace TriviaEditor {
                 }
                 app.MediaPlayer.Audio.IsMute = false;
                 app.CurrentTime = app.MediaSettings.StartPosition;
+                app.OnPropertyChanged(nameof(MediaSettings)); //The SeekBar Clamped Start And End To The Last Media's Position.
                 app.OnPropertyChanged(nameof(Media));
             });
             app._mediaParent.MediaPlayer.EndInit(); //Initialize MediaPlayer
@@ -199,7 +200,7 @@ namespace TriviaEditor {
                         }
                     }));
                 }
-                _saveAsFileCopyTask = Task.WhenAll(WorkingDirectory.GetFiles().Select(async FI => {
+                _saveAsFileCopyTask = Task.WhenAll(WorkingDirectory.GetFiles().Where(FI => FI.Name != "Round.xml").Select(async FI => { //SaveRound Writes Round.xml.
                     using (FileStream FSI = FI.OpenRead()) {
                         using (FileStream FSO = new FileInfo(Path.Combine(diNewTriviaSet.FullName, FI.Name)).OpenWrite()) {
                             await FSI.CopyToAsync(FSO);
@@ -328,11 +329,12 @@ namespace TriviaEditor {
         private async Task<QuestionModel> _ConvertTLPElementToQuestion(XElement source, DirectoryInfo mediaDirectory) {
             QuestionModel QM = QuestionModel.New("Question", source.Element("QText").Value, 0);
             if (source.Element("QType").Value.Equals("Media")) { //Copy Media If Any
-                QM.QuestionMedia = MediaModel.New(0d, 1d, 1d, new FileInfo(source.Element("Media").Value));
-                if (!QM.QuestionMedia.MediaFile.Exists) {
+                FileInfo fiMedia = new FileInfo(Path.Combine(mediaDirectory.FullName, Path.GetFileName(source.Element("Media").Value)));
+                QM.QuestionMedia = MediaModel.New(0d, 1d, 1d, fiMedia);
+                if (!fiMedia.Exists) {
                     if (File.Exists(source.Element("Media").Value)) {
                         using (FileStream FSI = File.OpenRead(source.Element("Media").Value)) {
-                            using (FileStream FSO = QM.QuestionMedia.MediaFile.Create()) {
+                            using (FileStream FSO = fiMedia.Create()) {
                                 Task copyTask = FSI.CopyToAsync(FSO);
                                 _creationTasks.Add(copyTask);
                                 await copyTask;

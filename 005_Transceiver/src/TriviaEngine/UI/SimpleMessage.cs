@@ -1,6 +1,8 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Threading;
 
 namespace TriviaEngine.UI
 {
@@ -26,6 +28,8 @@ namespace TriviaEngine.UI
                     Topmost = true
                 };
                 _wndMessage.Show();
+                // Renders the window now, before a caller that keeps this thread busy goes on.
+                _wndMessage.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
             });
         }
 

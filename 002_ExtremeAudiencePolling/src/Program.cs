@@ -126,7 +126,6 @@ namespace ExtremeAudiencePolling
 
       private void _StartGame()
       {
-         _RegroupTeams();
          if (Settings.CaptainsMode.IsActive)
          {
             Settings.CaptainsMode.Prepare(CurrentRound);
@@ -134,6 +133,7 @@ namespace ExtremeAudiencePolling
          }
          else
          {
+            _RegroupTeams();
             _qQuestions = new Queue<QuestionModel>(CurrentRound.Categories.SelectMany(CM => CM.Questions));
          }
          IsGameOn = true;

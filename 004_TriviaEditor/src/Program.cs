@@ -200,7 +200,7 @@ namespace TriviaEditor {
                         }
                     }));
                 }
-                _saveAsFileCopyTask = Task.WhenAll(WorkingDirectory.GetFiles().Where(FI => FI.Name != "Round.xml").Select(async FI => { //SaveRound Writes Round.xml.
+                _saveAsFileCopyTask = Task.WhenAll(WorkingDirectory.GetFiles().Where(FI => FI.Name != RoundModel.RoundFileName).Select(async FI => { //SaveRound Writes It.
                     using (FileStream FSI = FI.OpenRead()) {
                         using (FileStream FSO = new FileInfo(Path.Combine(diNewTriviaSet.FullName, FI.Name)).OpenWrite()) {
                             await FSI.CopyToAsync(FSO);

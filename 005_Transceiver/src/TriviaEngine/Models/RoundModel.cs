@@ -17,7 +17,7 @@ namespace TriviaEngine.Models
     public class RoundModel : XmlModel
     {
         #region Members
-        private const string _roundFileName = "Round.xml";
+        public const string RoundFileName = "Round.xml";
         private static readonly XDocument _xdDefault = new XDocument(_XDocumentHeader, newElement("New Round", 1, 0));
 
         private ObservableCollection<CategoryModel> _ocCategories;
@@ -84,7 +84,7 @@ namespace TriviaEngine.Models
         /// </summary>
         public static RoundModel LoadRound(DirectoryInfo directory)
         {
-            FileInfo file = new FileInfo(Path.Combine(directory.FullName, _roundFileName));
+            FileInfo file = new FileInfo(Path.Combine(directory.FullName, RoundFileName));
             if (!file.Exists) return New(directory.Name, 1, 0);
             using (XmlReader reader = CreateXmlReader(file.OpenRead()))
                 return new RoundModel(XDocument.Load(reader).Root);
@@ -96,7 +96,7 @@ namespace TriviaEngine.Models
         public static void SaveRound(RoundModel round)
         {
             round.WriteSource();
-            new XDocument(_XDocumentHeader, round.Source).Save(Path.Combine(round.TriviaDirectory.FullName, _roundFileName));
+            new XDocument(_XDocumentHeader, round.Source).Save(Path.Combine(round.TriviaDirectory.FullName, RoundFileName));
         }
         #endregion
 

@@ -165,6 +165,8 @@ namespace ExtremeTimer.Models
                 blnPlayRemaining = (bool)(args as Object[]).Last();
             }
             else { fiVideo = args as FileInfo; }
+            // With no clip selected there is nothing to play.
+            if (fiVideo == null) { return; }
             VlcMedia currentMedia = MainPlayer.GetCurrentMedia();
             // Unhooks the outgoing media so its state changes stop driving IsPlaying. The new
             // media is hooked in _mainMediaChangedAsync.
@@ -199,8 +201,9 @@ namespace ExtremeTimer.Models
 
         /// <summary>
         /// Primes the second player for a new clip. It starts playback, waits until it is Playing,
-        /// then mutes and pauses it, and returns only once it is both Paused and muted. This lets
-        /// the later Play calls start both screens together with sound from the main player only.
+        /// then mutes and pauses it, and returns once it is both Paused and muted, or once the clip
+        /// has stopped, ended or failed. This lets the later Play calls start both screens together
+        /// with sound from the main player only.
         /// </summary>
         private static async Task _secondaryMediaChangedAsync()
         {
@@ -210,10 +213,11 @@ namespace ExtremeTimer.Models
                 switch (SecondaryPlayer.State)
                 {
                     case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Opening: { await Task.Delay(10); break; }
-                    case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Buffering: { continue; }
+                    case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Buffering: { await Task.Delay(10); continue; }
                     case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Playing: { SecondaryPlayer.Audio.IsMute = true; SecondaryPlayer.Pause(); await Task.Delay(10); continue; }
                     case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Paused: { if (SecondaryPlayer.Audio.IsMute) { return; } SecondaryPlayer.Audio.IsMute = true; await Task.Delay(10); continue; }
-                    default: { continue; }
+                    case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Stopped: case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Ended: case Vlc.DotNet.Core.Interops.Signatures.MediaStates.Error: { return; }
+                    default: { await Task.Delay(10); continue; }
                 }
             }
         }

@@ -94,17 +94,17 @@ namespace TriviaEditor {
                 app.Dispatcher.Invoke(() => app.OnPropertyChanged(nameof(CurrentTime)));
             app.MediaPlayer.MediaChanged += async (S, E) => await app.InvokeIfNeeded<Task>(async () => {
                 app.MediaPlayer.Play();
-                while(app.MediaPlayer.State != MediaStates.Paused) {
+                while(!new[] { MediaStates.Paused, MediaStates.Stopped, MediaStates.Ended, MediaStates.Error }.Contains(app.MediaPlayer.State)) {
                     switch(app.MediaPlayer.State) {
                         case MediaStates.Opening: { break; }
-                        case MediaStates.Buffering: { continue; }
+                        case MediaStates.Buffering: { break; }
                         case MediaStates.Playing: {
                             app.MediaPlayer.Audio.IsMute = true;
                             app.MediaPlayer.Pause();
                             await Task.Delay(10);
                             continue;
                         }
-                        default: { continue; }
+                        default: { break; }
                     }
                     await Task.Delay(10);
                 }
@@ -160,7 +160,7 @@ namespace TriviaEditor {
             string name = InputDialog.GetInput("New Trivia Set", "Name Trivia Set:");
             if (!string.IsNullOrEmpty(name)) {
                 string directorySafeName = name;
-                foreach (char C in name.Where(c => Path.GetInvalidPathChars().Contains(c))) //Make A Safe Directory Name
+                foreach (char C in name.Where(c => Path.GetInvalidFileNameChars().Contains(c))) //Make A Safe Directory Name
                     directorySafeName = directorySafeName.Replace(C, '_');
                 if (Directory.Exists(Path.Combine(RoundModel.ApplicationTriviaDirectory.FullName, directorySafeName))) {
                     Dialogues.Error($"Trivia Set '{name}' Already Exists!", "Whoops!");
@@ -181,32 +181,35 @@ namespace TriviaEditor {
             DirectoryInfo DI = args as DirectoryInfo;
             if (DI.Exists) TriviaSet = RoundModel.LoadRound(WorkingDirectory = DI);
         }
-        internal void _saveTriviaSet(object s) {
+        internal async void _saveTriviaSet(object s) {
             if ((bool)s) {
                 Tuple<string, string> _newNames = _nameTriviaSet(); //Get Name To Save As.
+                if (string.IsNullOrEmpty(_newNames.Item2)) return; //Save As Canceled.
                 string Name = _newNames.Item1;
                 string NormalizedName = _newNames.Item2;
                 DirectoryInfo diNewTriviaSet = Directory.CreateDirectory(Path.Combine(RoundModel.ApplicationTriviaDirectory.FullName, NormalizedName));
                 _triviaSets.Add(diNewTriviaSet);
 
                 #region File Copy A/SYNC ( SaveAs Logic )
+                _saveAsFileCopyTask = Task.CompletedTask;
                 foreach (var DI in WorkingDirectory.GetDirectories()) { //Copy Subdirectory Files.
                     var diNewDirectory = Directory.CreateDirectory(Path.Combine(RoundModel.ApplicationTriviaDirectory.FullName, diNewTriviaSet.Name, DI.Name));
-                    _saveAsFileCopyTask = Task.WhenAll(DI.GetFiles().Select(async FI => {
+                    _saveAsFileCopyTask = Task.WhenAll(_saveAsFileCopyTask, Task.WhenAll(DI.GetFiles().Select(async FI => {
                         using (FileStream FSI = FI.OpenRead()) {
                             using (FileStream FSO = new FileInfo(Path.Combine(diNewDirectory.FullName, FI.Name)).OpenWrite()) {
                                 await FSI.CopyToAsync(FSO); //Copy TriviaSet Media Files.
                             }
                         }
-                    }));
+                    })));
                 }
-                _saveAsFileCopyTask = Task.WhenAll(WorkingDirectory.GetFiles().Where(FI => FI.Name != RoundModel.RoundFileName).Select(async FI => { //SaveRound Writes It.
+                _saveAsFileCopyTask = Task.WhenAll(_saveAsFileCopyTask, Task.WhenAll(WorkingDirectory.GetFiles().Where(FI => FI.Name != RoundModel.RoundFileName).Select(async FI => { //SaveRound Writes It.
                     using (FileStream FSI = FI.OpenRead()) {
                         using (FileStream FSO = new FileInfo(Path.Combine(diNewTriviaSet.FullName, FI.Name)).OpenWrite()) {
                             await FSI.CopyToAsync(FSO);
                         }
                     }
-                }));
+                })));
+                await _saveAsFileCopyTask;
                 #endregion
 
                 WorkingDirectory = diNewTriviaSet; //Now Operate On New Trivia Set
@@ -318,7 +321,8 @@ namespace TriviaEditor {
         }
 
         private async Task _ConvertTLPToRoundModel(FileInfo sourceFile) {
-            XDocument XD = XDocument.Load(XmlModel.CreateXmlReader(sourceFile.OpenRead()));
+            XDocument XD;
+            using (XmlReader xrSource = XmlModel.CreateXmlReader(sourceFile.OpenRead())) XD = XDocument.Load(xrSource);
             RoundModel RM = RoundModel.New(XD.Root.Name.LocalName, 1, 0);
             DirectoryInfo mediaDirectory = RM.TriviaDirectory.CreateSubdirectory("Media");
             QuestionModel[] questions = await Task.WhenAll(XD.Root.Elements("Questions").Select(XS => _ConvertTLPElementToQuestion(XS, mediaDirectory)));

@@ -230,17 +230,17 @@ namespace TriviaEngine.UI.Controls
         /// </summary>
         public TimeSpan StartTime
         {
-            get { return TimeSpan.FromTicks((long)(Duration.Ticks * StartPosition)); }
+            get { return StartPosition >= 1 ? Duration : TimeSpan.FromTicks((long)(Duration.Ticks * StartPosition)); }
             set { SetValue(StartPositionProperty, value.Ticks / (double)Duration.Ticks); }
         }
         public TimeSpan CurrentTime
         {
-            get { return TimeSpan.FromTicks((long)(Duration.Ticks * CurrentPosition)); }
+            get { return CurrentPosition >= 1 ? Duration : TimeSpan.FromTicks((long)(Duration.Ticks * CurrentPosition)); }
             set { SetValue(CurrentPositionProperty, value.Ticks / (double)Duration.Ticks); }
         }
         public TimeSpan EndTime
         {
-            get { return TimeSpan.FromTicks((long)(Duration.Ticks * EndPosition)); }
+            get { return EndPosition >= 1 ? Duration : TimeSpan.FromTicks((long)(Duration.Ticks * EndPosition)); }
             set { SetValue(EndPositionProperty, value.Ticks / (double)Duration.Ticks); }
         }
         public double Rate

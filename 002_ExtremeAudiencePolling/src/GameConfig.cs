@@ -290,9 +290,9 @@ namespace ExtremeAudiencePolling
                     setToRootAttribute("PlayersPerTeam", value);
                 else
                     OnPropertyChanged(nameof(PlayersPerTeam));
-                // Only the active teams are regrouped. Inactive teams keep the player lists they
-                // had before the change.
-                ActiveTeams.ForEach(_SetTeamPlayers);
+                // Every team is regrouped, so a team that becomes active when the team count is
+                // raised already holds its own block of players.
+                Teams.ForEach(_SetTeamPlayers);
                 OnPropertyChanged(nameof(NumberOfRemotes));
             }
         }

@@ -244,13 +244,13 @@ namespace ExtremeAudiencePolling
          return new CaptainsRoundModel();
       }
 
-      private static void _SelectStandbyGraphic(CaptainsRoundModel cMRM)
+      private static void _SelectStandbyGraphic(CaptainsRoundModel roundModel)
       {
-         if(cMRM != null)
+         if(roundModel != null)
          {
             if(Program.ImageBrowser.ShowDialog() ?? false)
             {
-               cMRM.StandbyGraphic = new FileInfo(Program.ImageBrowser.FileName);
+               roundModel.StandbyGraphic = new FileInfo(Program.ImageBrowser.FileName);
             }
          }
       }

@@ -144,7 +144,7 @@ namespace ExtremeAudiencePolling
          // The command parameter must be an object array whose first item is the RulesModel and
          // whose last item is the key, as in HeaderGraphic or QuestionGraphic.
          _icSelectGraphicCommand = new InvokableCommand(
-            args => _SelectHeaderGraphic((args as object[]).First() as RulesModel, (args as object[]).Last().ToString()));
+            args => _SelectGraphic((args as object[]).First() as RulesModel, (args as object[]).Last().ToString()));
          
          _xdDefault = new XDocument(_XDocumentHeader, newElement());
       }
@@ -164,7 +164,7 @@ namespace ExtremeAudiencePolling
          return new RulesModel();
       }
 
-      private static void _SelectHeaderGraphic(RulesModel rulesModel, string key)
+      private static void _SelectGraphic(RulesModel rulesModel, string key)
       {
          if (rulesModel != null)
          {

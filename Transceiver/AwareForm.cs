@@ -30,7 +30,7 @@ namespace Transceiver {
       base.OnHandleDestroyed(e);
       // Forms can destroy and recreate a handle; monitoring stops here and starts again in
       // OnHandleCreated.
-      StopMonotoring(this);
+      StopMonitoring(this);
     }
 
     /// <summary>

@@ -91,7 +91,7 @@ namespace Transceiver {
     /// <summary>
     /// Stops monitoring for the form; the device is dropped once nothing monitors any more.
     /// </summary>
-    public static void StopMonotoring(Form form) {
+    public static void StopMonitoring(Form form) {
       _hsMonitors.Remove(form);
       if (_hsMonitors.Count == 0)
         _disconnect();

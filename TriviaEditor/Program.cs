@@ -37,7 +37,7 @@ namespace TriviaEditor {
         private InvokableCommand _icQuit;
         private InvokableCommand _icPrint;
         private InvokableCommand _icExcelHaHa;
-        private InvokableCommand _icSourceChanged;
+        private InvokableCommand _icSelectFirstItem;
         private InvokableCommand _icConvertTLPFilesCommand;
 
         private ObservableCollection<DirectoryInfo> _triviaSets;
@@ -403,7 +403,7 @@ namespace TriviaEditor {
         }
 
         //Specialty Commands
-        public TriviaEngine.InvokableCommand SelectFirstItem => _icSourceChanged ?? (_icSourceChanged = new InvokableCommand(_selectFirstItem));
+        public TriviaEngine.InvokableCommand SelectFirstItem => _icSelectFirstItem ?? (_icSelectFirstItem = new InvokableCommand(_selectFirstItem));
         public TriviaEngine.InvokableCommand ExcelHaHa => _icExcelHaHa ?? (_icExcelHaHa = new InvokableCommand(() => Dialogues.Message("Please contact MelleLix 1-555-010-0199 to have your Excel files converted to this format.", "Please Contact...")));
         public TriviaEngine.InvokableCommand ConvertTLPFilesCommand => _icConvertTLPFilesCommand ?? (_icConvertTLPFilesCommand = new InvokableCommand(_ConvertTLPFiles, true));
         //Command Bindings

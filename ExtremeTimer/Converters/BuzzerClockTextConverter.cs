@@ -18,15 +18,15 @@ namespace ExtremeTimer.Converters
         /// </summary>
         public override object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var result = "{0} Buzzer {1} {2}";
+            var format = "{0} Buzzer {1} {2}";
 
             return values.First() is bool bln
                 && bln
-                    ? values.Last() is int @int
-                      && @int > 0
-                        ? string.Format("Buzzer {0} {1} {2}", values.Last(), parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}")
-                        : string.Format(result, "Any", parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}")
-                    : string.Format(result, "No", parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}");
+                    ? values.Last() is int buzzer
+                      && buzzer > 0
+                        ? string.Format("Buzzer {0} {1} {2}", buzzer, parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}")
+                        : string.Format(format, "Any", parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}")
+                    : string.Format(format, "No", parameter, $"Clock{(parameter.StringEquals("Starts") ? "(s)" : string.Empty)}");
         }
 	}
 }

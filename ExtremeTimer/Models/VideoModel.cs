@@ -35,7 +35,7 @@ namespace ExtremeTimer.Models
         private static Task<FileInfo[]> _videoTask;
         private static readonly EventHandler<VlcMediaStateChangedEventArgs> _stateChanged;
         private static readonly CanExecuteRoutedEventHandler _notIfPlaying, _notIfRunning;
-        private static Queue<FileInfo> _sfiPlaybackStack;
+        private static Queue<FileInfo> _qfiPlaybackQueue;
         private static readonly InvokableCommand _icPlayCommand, _icStopCommand;
         private static Task _mainChangingTask, _secondaryChangingTask;
         private static readonly Vlc.DotNet.Wpf.VlcControl _vlcMain, _vlcSecondary;
@@ -176,7 +176,7 @@ namespace ExtremeTimer.Models
             // A queue means "play the rest" mode, holding the clips after the selected one. Null
             // means a single clip, which _loopOrNext treats as loop-or-stop. The position comes
             // from SelectedVideoFile, not from fiVideo.
-            _sfiPlaybackStack = blnPlayRemaining ? new Queue<FileInfo>(Binder.VideoFiles.Skip(Binder.VideoFiles.IndexOf(Binder.SelectedVideoFile) + 1)) : null;
+            _qfiPlaybackQueue = blnPlayRemaining ? new Queue<FileInfo>(Binder.VideoFiles.Skip(Binder.VideoFiles.IndexOf(Binder.SelectedVideoFile) + 1)) : null;
             // Waits for the second player to finish priming and for the main player's StateChanged
             // hook, so both start together. If no MediaChanged has fired yet, the task is null and
             // a 10 ms delay stands in.
@@ -228,7 +228,7 @@ namespace ExtremeTimer.Models
         /// </summary>
         private static async void _loopOrNext()
         {
-            if (_sfiPlaybackStack == null)
+            if (_qfiPlaybackQueue == null)
             {
                 MainPlayer.Stop();
                 SecondaryPlayer.Stop();
@@ -239,8 +239,8 @@ namespace ExtremeTimer.Models
                 MainPlayer.GetCurrentMedia().StateChanged -= _stateChanged;
                 // An empty queue is refilled with the whole list, so a run-through wraps to the
                 // first clip and never ends by itself.
-                if (_sfiPlaybackStack.Count == 0) { _sfiPlaybackStack = new Queue<FileInfo>(Binder.VideoFiles); }
-                FileInfo fiVideo = _sfiPlaybackStack.Dequeue();
+                if (_qfiPlaybackQueue.Count == 0) { _qfiPlaybackQueue = new Queue<FileInfo>(Binder.VideoFiles); }
+                FileInfo fiVideo = _qfiPlaybackQueue.Dequeue();
                 MainPlayer.SetMedia(fiVideo);
                 SecondaryPlayer.SetMedia(fiVideo);
                 await Task.WhenAll(_mainChangingTask ?? Task.Delay(10), _secondaryChangingTask ?? Task.Delay(10));

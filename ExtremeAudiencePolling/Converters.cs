@@ -44,8 +44,8 @@ namespace ExtremeAudiencePolling
          // Each suffix is added only when its value is of the expected type, so missing or unset
          // bindings give just the bare title.
          string
-            round = (((values.Length >= 1) && (values.First() as RoundModel != null)) ? $" - CurrentRound : {((RoundModel)values.First()).Name}" : string.Empty),
-            gameOn = ((values.Length >= 2) && (values.Last() is bool) ? (((bool)values.Last()) ? " - Game Is Running " : " - Game Is Pending") : string.Empty);
+            round = (((values.Length >= 1) && (values.First() is RoundModel roundModel)) ? $" - CurrentRound : {roundModel.Name}" : string.Empty),
+            gameOn = ((values.Length >= 2) && (values.Last() is bool isGameOn) ? (isGameOn ? " - Game Is Running " : " - Game Is Pending") : string.Empty);
          return $"Extreme Audience Polling{round}{gameOn}"; 
       }
    }

@@ -99,18 +99,18 @@ namespace ExtremeAudiencePolling
 			if (toSetNameOn == null) { return; }
 
 
-			string teamName;
+			string teamName = GetInput("Name Team", "Enter Team Name");
 			// Empty input keeps the current name, and the name is still sent to the remotes. The
 			// team's position in ActiveTeams identifies it to the remotes.
-			toSetNameOn.TeamName = string.IsNullOrEmpty(teamName = GetInput("Name Team", "Enter Team Name")) ? toSetNameOn.TeamName : teamName;
+			toSetNameOn.TeamName = string.IsNullOrEmpty(teamName) ? toSetNameOn.TeamName : teamName;
 			Wireless.callCommand("SetName", Program.Settings.ActiveTeams.IndexOf(toSetNameOn).ToString(), toSetNameOn.TeamName);
 		}
 		private static void _SetTeamScore(TeamModel toSetScoreOn)
 		{
 			if (toSetScoreOn == null) { return; }
 
-			string newScore;
-			bool nsIsInt = int.TryParse(newScore = GetInput("Team Score", "Enter Team Score"), out var parsedScore);
+			string newScore = GetInput("Team Score", "Enter Team Score");
+			bool nsIsInt = int.TryParse(newScore, out var parsedScore);
 			// Empty input leaves the score as it was and sends nothing to the remotes.
 			if (string.IsNullOrEmpty(newScore)) { toSetScoreOn.Score = toSetScoreOn.Score; return; } 
 			if (nsIsInt)
@@ -169,7 +169,7 @@ namespace ExtremeAudiencePolling
 			{
 				Players.ForEach(PM => { var b = PM.LastResponse; PM.LastResponse = toAdd; OnPropertiesChanged(b.ToString(), toAdd.ToString()); });
 			}
-				OnPropertyChanged("Pending");
+			OnPropertyChanged("Pending");
 		}
 		public void RemoveResponse(Button toRemove)
 		{
@@ -181,15 +181,15 @@ namespace ExtremeAudiencePolling
 			{
 				Players.ForEach(PM => { var b = PM.LastResponse; PM.LastResponse = Button.Pending; OnPropertyChanged(b.ToString()); });
 			}
-				OnPropertyChanged("Pending");
+			OnPropertyChanged("Pending");
 		}
 
 		private void _ManageInput(int player, Button buttonPressed)
 		{
-			PlayerModel PM;
+			PlayerModel PM = Players[player];
 			// Only a player's first press counts. Later presses are ignored until responses are
 			// cleared.
-			if ((PM = Players[player]).LastResponse == Button.Pending)
+			if (PM.LastResponse == Button.Pending)
 			{
 				PM.LastResponse = buttonPressed;
 				OnPropertiesChanged(buttonPressed.ToString(), "Pending");

@@ -1,6 +1,5 @@
 using TorroNix;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -266,7 +265,7 @@ namespace TriviaEditor {
             flow.Blocks.Add(pTriviaSetName);
 
             flow.Blocks.AddRange(
-                (IEnumerable)TriviaSet.Categories.Select(_createSectionFromCategory)
+                TriviaSet.Categories.Select(_createSectionFromCategory)
             );
 
             if (!string.IsNullOrEmpty(TriviaSet.FinalQuestion.Text)) {

@@ -102,14 +102,12 @@ namespace ExtremeTimer.Models
         /// </summary>
         public void Tick(bool tickUp, TimeSpan tickValue)
         {
-            ClockState matchState;
-
             if (tickUp)
             {
                 if (Time >= ClockConfig.Instance.Duration
                  || (Time += tickValue) >= ClockConfig.Instance.Duration)
                 {
-                    ClockConfig.Instance.MatchClockState(matchState = State = ClockState.TimeOver);
+                    ClockConfig.Instance.MatchClockState(State = ClockState.TimeOver);
                     ClockEnd();
                 }
             }
@@ -117,7 +115,7 @@ namespace ExtremeTimer.Models
                 if (Time <= TimeSpan.Zero
                  || (Time -= tickValue) <= TimeSpan.Zero)
                 {
-                    ClockConfig.Instance.MatchClockState(matchState = State = ClockState.TimeOver);
+                    ClockConfig.Instance.MatchClockState(State = ClockState.TimeOver);
                     ClockEnd();
                 }
         }
@@ -228,12 +226,12 @@ namespace ExtremeTimer.Models
         /// </summary>
         private static async void _run(object args)
         {
-            if (args is ClockModel)
+            if (args is ClockModel clock)
             {
-                (args as ClockModel).Run(null);
+                clock.Run(null);
 
                 await Transceiver.Wireless.SetLED(GameConfig.Instance.LEDs.Running,
-                    ClockConfig.Instance.Clocks.IndexOf(args as ClockModel), 1);
+                    ClockConfig.Instance.Clocks.IndexOf(clock), 1);
             }
             else
             {

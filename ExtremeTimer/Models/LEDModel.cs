@@ -26,7 +26,7 @@ namespace ExtremeTimer.Models
 		static LEDModel()
 		{
 			// Choices offered for each clock state are every LEDState except SlowBlink.
-			_states=((LEDState[])LEDState.Off.GetType().GetEnumValues()).Where(LEDS=>LEDS!=LEDState.SlowBlink).ToArray();
+			_states=((LEDState[])typeof(LEDState).GetEnumValues()).Where(LEDS=>LEDS!=LEDState.SlowBlink).ToArray();
 			_xdDefault=new XDocument(_XDocumentHeader,
 				newElement()
 			);
@@ -49,7 +49,7 @@ namespace ExtremeTimer.Models
 		#region Public Methods/Properties
 
 		public static XElement newElement()=>
-			new XElement(nameof(LEDModel).Replace("Model","s").ToString(),
+			new XElement(nameof(LEDModel).Replace("Model","s"),
 				new XElement(nameof(Running),LEDState.On),
 				new XElement(nameof(Paused),LEDState.Off),
 				new XElement(nameof(Hit),LEDState.FastBlink),

@@ -57,7 +57,7 @@ namespace ExtremeTimer.Models
                 _ocfiVideoFiles = new ObservableCollection<FileInfo>(_diVideoFileDirectory.GetFiles().OrderBy((FI) => { return FI.Name; }));
                 _icAddVideoFile = new InvokableCommand(_addVideoFile); _icAddVideoFile.CanRun += _notIfPlaying;
                 _icRemoveVideoFile = new InvokableCommand(_removeVideoFile); _icRemoveVideoFile.CanRun += _notIfPlaying;
-                _ofdVideoBrowser = new OpenFileDialog() { Filter = $"Video Files|{MediaModel.VideoFilterString}", Multiselect = true, Title = $"Select Video File" };
+                _ofdVideoBrowser = new OpenFileDialog() { Filter = $"Video Files|{MediaModel.VideoFilterString}", Multiselect = true, Title = "Select Video File" };
                 // FileOk fires before ShowDialog returns, so the copies are already running when
                 // _addVideoFile awaits _videoTask.
                 _ofdVideoBrowser.FileOk += (S, E) => { _videoTask = _videoFilesAdded(); };
@@ -88,7 +88,7 @@ namespace ExtremeTimer.Models
                 Grid.SetRow(SecondaryParent, 1);
                 Grid.SetColumnSpan(SecondaryParent, 2);
             }
-            _xdDefault = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
+            _xdDefault = new XDocument(XmlModel._XDocumentHeader,
                 newElement()
                 );
         }
@@ -100,9 +100,9 @@ namespace ExtremeTimer.Models
         /// </summary>
         public static XElement newElement() => new XElement("VideoSettings", new XElement("LoopingVideo", "NONE"), new XElement("CompletionVideo", "NONE"));
 
-        public static ViewModelBinder NewBinder() { var temp = new ViewModelBinder(); Binder = temp; return temp; }
+        public static ViewModelBinder NewBinder() { return Binder = new ViewModelBinder(); }
 
-        public static ViewModelBinder NewBinder(XElement source) { var temp = new ViewModelBinder(source); Binder = temp; return temp; }
+        public static ViewModelBinder NewBinder(XElement source) { return Binder = new ViewModelBinder(source); }
 
         private static async void _addVideoFile()
         {
